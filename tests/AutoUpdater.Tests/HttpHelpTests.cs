@@ -48,17 +48,13 @@ namespace AutoUpdater.Tests {
             } );
         }
 
-        private string sessionCookie( CookieContainer cookie ) {
-            return cookie.GetCookies( new Uri( url ) )[ "session" ].Value;
-        }
-
         [Fact]
         public async Task GetReturnsTheBodyAndKeepsTheServersCookie() {
             Task server = answer( Encoding.UTF8.GetBytes( "2.0.0" ) );
             CookieContainer cookie = new CookieContainer();
             Assert.Equal( "2.0.0", HttpHelp.Get( url, cookie ) );
             await server;
-            Assert.Equal( "abc", sessionCookie( cookie ) );
+            Assert.Equal( "abc", cookie.GetCookies( new Uri( url ) )[ "session" ].Value );
         }
 
         [Fact]
