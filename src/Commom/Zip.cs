@@ -97,7 +97,8 @@ namespace AutoUpdater.Commom {
 
             // The target is made absolute with a trailing separator so the prefix test below
             // cannot match a sibling folder such as "app2" for "app".
-            string basePath = Path.GetFullPath( string.IsNullOrEmpty( path ) ? "." : path );
+            path = string.IsNullOrEmpty( path ) ? "." : path;
+            string basePath = Path.GetFullPath( path );
             if (!basePath.EndsWith( Path.DirectorySeparatorChar.ToString() )) {
                 basePath += Path.DirectorySeparatorChar;
             }

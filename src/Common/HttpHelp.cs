@@ -50,8 +50,9 @@ namespace AutoUpdater.Common {
             request.Accept = accept;
             request.Method = "get";
 
+            WebResponse response = null;
             try {
-                WebResponse response = request.GetResponse();
+                response = request.GetResponse();
                 // Reassigning the parameter only changes the local copy; the caller's container is
                 // the same object passed in and already holds any cookies the response set.
                 if (cookie != null) {
@@ -66,6 +67,12 @@ namespace AutoUpdater.Common {
                 return strResult;
             }
             catch (Exception ex) {
+                // Closing the opened response, or the error response that a WebException holds,
+                // gives its connection back to the pool.
+                if (response != null) {
+                    response.Close();
+                }
+                (ex as WebException)?.Response?.Close();
                 loger.Error( "连接地址" + url + "\n错误原因：" + ex.Message );
                 // An empty string means either a failure or a genuinely empty body; callers cannot
                 // tell the two apart.
@@ -82,6 +89,7 @@ namespace AutoUpdater.Common {
         public static string post( string url, string paramData, CookieContainer cookie ) {
             string strResult = string.Empty;//返回的数据
             Encoding dataEncode = Encoding.UTF8;
+            HttpWebResponse hwresponse = null;
             try {
                 // The body is encoded as UTF-8 and ContentLength is set from the byte count, not
                 // the character count, so non-ASCII text is counted correctly.
@@ -96,7 +104,7 @@ namespace AutoUpdater.Common {
                 Stream stream = hwrequest.GetRequestStream();
                 stream.Write( byteData, 0, byteData.Length );
                 stream.Close();
-                HttpWebResponse hwresponse = (HttpWebResponse)hwrequest.GetResponse();
+                hwresponse = (HttpWebResponse)hwrequest.GetResponse();
 
                 if (cookie != null) {
                     // Copies the cookies held for this URI onto the response so they can be read
@@ -110,6 +118,10 @@ namespace AutoUpdater.Common {
                 hwresponse.Close();
             }
             catch (Exception ex) {
+                if (hwresponse != null) {
+                    hwresponse.Close();
+                }
+                (ex as WebException)?.Response?.Close();
                 strResult = "";
                 loger.Error( "连接地址" + url + "\n错误原因：" + ex.Message );
             }
@@ -145,6 +157,7 @@ namespace AutoUpdater.Common {
                 return hwresponse;
             }
             catch (Exception ex) {
+                (ex as WebException)?.Response?.Close();
                 hwresponse = null;
                 loger.Error( "连接地址" + url + "\n错误原因：" + ex.Message );
             }

@@ -82,6 +82,17 @@ namespace AutoUpdater.Tests {
             Zip.UnZipFile( update, install );
             Assert.False( File.Exists( Path.Combine( root, "evil.txt" ) ) );
             Assert.Equal( "new", File.ReadAllText( Path.Combine( install, "app.exe" ) ) );
+
+            string current = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = Path.Combine( install, "bin" );
+            try {
+                Zip.UnZipFile( update, null );
+            }
+            finally {
+                Environment.CurrentDirectory = current;
+            }
+            Assert.False( File.Exists( Path.Combine( install, "evil.txt" ) ) );
+            Assert.Equal( "new", File.ReadAllText( Path.Combine( install, "bin", "app.exe" ) ) );
         }
     }
 }
