@@ -46,8 +46,8 @@ namespace AutoUpdater.Commom {
                             }
                             // Only files directly in the folder are added; subfolders are not
                             // walked.
-                            string[] files1 = Directory.GetFiles(tempPath);
-                            foreach (string fileOne in files1) {
+                            string[] folderFiles = Directory.GetFiles(tempPath);
+                            foreach (string fileOne in folderFiles) {
                                 zipFile( s, fileOne, file.Name );
                             }
                         }
@@ -65,17 +65,17 @@ namespace AutoUpdater.Commom {
             }
         }
 
-        private static void zipFile( ZipOutputStream s, string filesPath, string p = "" ) {
+        private static void zipFile( ZipOutputStream s, string filePath, string folderName = "" ) {
             byte[] buffer = new byte[ 4096 ];  //缓冲区大小
 
             // Entry names are relative: a file in folder "bin" is stored as "bin\app.dll", a
             // top-level file by its name alone, so unpacking into the install folder puts each
             // back in place.
-            ZipEntry entry = new ZipEntry((p!="" ? p+ "\\" : p) + Path.GetFileName(filesPath)); //entry里面保存的是压缩包里面的目录，而不是上面传入的files列表里面的路径。
+            ZipEntry entry = new ZipEntry((folderName!="" ? folderName+ "\\" : folderName) + Path.GetFileName(filePath)); //entry里面保存的是压缩包里面的目录，而不是上面传入的files列表里面的路径。
             entry.DateTime = DateTime.Now;
             s.PutNextEntry( entry );
 
-            using (FileStream fs = File.OpenRead( filesPath )) {
+            using (FileStream fs = File.OpenRead( filePath )) {
                 int sourceBytes;
                 do {
                     sourceBytes = fs.Read( buffer, 0, buffer.Length ); //每次读取多个文件buffer的内容到目标s里面
