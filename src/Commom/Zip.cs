@@ -34,7 +34,6 @@ namespace AutoUpdater.Commom {
 
                 using (ZipOutputStream s = new ZipOutputStream( File.Create( selectZipPath ) )) {
                     s.SetLevel( 9 );
-                    byte[] buffer = new byte[ 4096 ];
 
                     foreach (MyFile file in files) {
                         string tempPath = strUtil.Join(path, file.Name, "\\");
