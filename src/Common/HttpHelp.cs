@@ -38,7 +38,7 @@ namespace AutoUpdater.Common {
         /// </summary>
         /// <param name="url"></param>
         /// <param name="cookie"></param>
-        /// <param name="Encoding"></param>
+        /// <param name="encoding"></param>
         /// <returns></returns>
         public static string Get( string url, CookieContainer cookie, Encoding encoding ) {
             // Create throws for a malformed or unsupported url, and that happens outside the try,
